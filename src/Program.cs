@@ -188,7 +188,7 @@ namespace ValvoMex
             using(var a=new SolidBrush(Accent)) g.FillRectangle(a,0,0,4,Height);
             // Layout is given in 96-DPI units and scaled by the device DPI, so the width is
             // converted back to those units first.
-            float scale=DeviceDpi/96f; int w=(int)(Width/scale);
+            float scale=g.DpiX/96f; int w=(int)(Width/scale);
             Text(g,Heading,new Font("Segoe UI",12,FontStyle.Bold),Color.FromArgb(142,220,255),Rect(18,12,w-35,28,scale));
             Text(g,Device,new Font("Segoe UI",11,FontStyle.Bold),Color.White,Rect(18,43,w-35,29,scale));
             Text(g,Main,new Font("Segoe UI",35,FontStyle.Bold),Color.White,Rect(16,73,w-30,66,scale));
