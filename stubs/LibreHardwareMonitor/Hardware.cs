@@ -106,8 +106,8 @@ namespace LibreHardwareMonitor.Hardware.Storage
         {
             // Fields 3 and 7 of the stat file count 512-byte sectors read and written.
             var v=File.ReadAllText(Path.Combine("/sys/block",device,"stat")).Split(new[]{' ','\n'},StringSplitOptions.RemoveEmptyEntries).Select(long.Parse).ToArray();
-            long r=v[2]*512,w=v[6]*512; double t=clock.Elapsed.TotalSeconds;
-            read.Set(lastRead>=0 && t>0 ? (float)((r-lastRead)/t) : (float?)null); write.Set(lastRead>=0 && t>0 ? (float)((w-lastWrite)/t) : (float?)null);
+            long r=v[2]*512,w=v[6]*512; double t=clock.Elapsed.TotalSeconds; bool rate=lastRead>=0 && t>0;
+            read.Set(rate ? (float)((r-lastRead)/t) : (float?)null); write.Set(rate ? (float)((w-lastWrite)/t) : (float?)null);
             lastRead=r; lastWrite=w; clock.Restart();
         }
     }
