@@ -189,11 +189,11 @@ namespace ValvoMex
             // Layout is given in 96-DPI units and scaled by the device DPI, so the width is
             // converted back to those units first.
             float scale=g.DpiX/96f; int w=(int)(Width/scale);
-            Text(g,Heading,new Font("Segoe UI",12,FontStyle.Bold),Color.FromArgb(142,220,255),Rect(18,12,w-35,28,scale));
-            Text(g,Device,new Font("Segoe UI",11,FontStyle.Bold),Color.White,Rect(18,43,w-35,29,scale));
-            Text(g,Main,new Font("Segoe UI",35,FontStyle.Bold),Color.White,Rect(16,73,w-30,66,scale));
-            Text(g,Details,new Font("Segoe UI",13,FontStyle.Bold),Color.White,Rect(18,145,w-35,32,scale));
-            Text(g,Footer,new Font("Segoe UI",11),Color.FromArgb(213,228,242),Rect(18,177,w-35,25,scale));
+            DrawText(g,Heading,new Font("Segoe UI",12,FontStyle.Bold),Color.FromArgb(142,220,255),Rect(18,12,w-35,28,scale));
+            DrawText(g,Device,new Font("Segoe UI",11,FontStyle.Bold),Color.White,Rect(18,43,w-35,29,scale));
+            DrawText(g,Main,new Font("Segoe UI",35,FontStyle.Bold),Color.White,Rect(16,73,w-30,66,scale));
+            DrawText(g,Details,new Font("Segoe UI",13,FontStyle.Bold),Color.White,Rect(18,145,w-35,32,scale));
+            DrawText(g,Footer,new Font("Segoe UI",11),Color.FromArgb(213,228,242),Rect(18,177,w-35,25,scale));
             using(var track=new SolidBrush(Color.FromArgb(35,52,68))) g.FillRectangle(track,18,Height-16,Width-36,4);
             // The bar fill is clamped to 0–100 percent; when Percent is null only the empty track
             // is drawn.
@@ -203,6 +203,6 @@ namespace ValvoMex
         /// <summary>
         /// The font is disposed after drawing, so every caller passes a newly created Font.
         /// </summary>
-        static void Text(Graphics g,string s,Font f,Color c,Rectangle r){ using(f) TextRenderer.DrawText(g,s,f,r,c,TextFormatFlags.EndEllipsis|TextFormatFlags.SingleLine|TextFormatFlags.NoPadding); }
+        static void DrawText(Graphics g,string s,Font f,Color c,Rectangle r){ using(f) TextRenderer.DrawText(g,s,f,r,c,TextFormatFlags.EndEllipsis|TextFormatFlags.SingleLine|TextFormatFlags.NoPadding); }
     }
 }
