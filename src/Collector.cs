@@ -45,7 +45,7 @@ namespace ValvoMex
 
         public void Start()
         {
-            task=Task.Run(new Action(Run));
+            task=Task.Run(Run);
         }
 
         void Run()
