@@ -248,7 +248,7 @@ close.Click+=delegate{dialog.Close();};panel.Controls.AddRange(new Control[]{sen
 /// Self-test run: it runs once, 12 seconds after the form is shown, and throws on the first failed
 /// check. Outputs are a CSV, a screenshot at path, and a summary text file.
 /// </summary>
-public void Smoke(string path,bool en,bool small){english=en;language.SelectedIndex=en?1:0;Translate();if(small)Size=new Size(1140,840);
+public void Smoke(string path,bool en,bool small){english=en;language.SelectedIndex=en?1:0;Translate();if(small)Size=MinimumSize;
 Shown+=delegate{var capture=new System.Windows.Forms.Timer{Interval=12000};capture.Tick+=delegate{capture.Stop();current=collector.Latest;Render();
 if(current==null)throw new Exception("No sensor snapshot");
 // Each check relies on SelectedIndexChanged running synchronously, so the translation and
